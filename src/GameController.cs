@@ -79,8 +79,7 @@ public class GameController : MonoBehaviour {
 			else {
 				SpawnLoaction();
 				randomMailNumber = Random.Range(0, usableMail.Count);
-				Instantiate (usableMail[randomMailNumber], new Vector3(spawnX, spawnY, 0), mailW.transform.rotation);
-				mailW.GetComponent<MailController>().houseMail = true;
+				Instantiate (usableMail[randomMailNumber], new Vector3(spawnX, spawnY, 0), mailW.transform.rotation).GetComponent<MailController>().houseMail = true;
 				// Interval drops 0.05 per spawn down to 1 second, e.g. 3 reaches 1 after 40
 				// spawns, then 0.001 per spawn until it passes 0.75, then stays fixed.
 				if (timeTillMailO > 1){
