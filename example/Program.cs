@@ -13,7 +13,7 @@ public static class Program {
 	static readonly string[] colours = { "White", "Blue", "Yellow", "Red", "Purple", "Orange", "Green" };
 
 	static Program(){
-		SceneManager.scenes.Add(Scene);
+		SceneManager.scenes.Add(BuildScene);
 	}
 
 	public static void Main(){
@@ -24,7 +24,7 @@ public static class Program {
 
 	public static void Load() => SceneManager.LoadScene(0);
 
-	static GameObject Scene(){
+	static GameObject BuildScene(){
 		GameObject root = new GameObject("Game Controller") { tag = "GameController" };
 		GameController game = root.AddComponent<GameController>();
 		game.interactable = new LayerMask { value = 1 << 8 };
@@ -99,7 +99,7 @@ public static class Program {
 	}
 
 	static string Look(GameObject root){
-		GameObject held = root.transform.Find("Held Position").GetComponent<HeldPositionController>().mail;
+		GameObject held = root.GetComponent<GameController>().heldPos.GetComponent<HeldPositionController>().mail;
 		StringBuilder screen = new StringBuilder();
 		foreach (GameObject g in Engine.objects.Where(g => g.activeSelf)) {
 			Text text = g.GetComponent<Text>();
