@@ -81,7 +81,9 @@ public static class Program {
 				Engine.Frame(Step);
 				return "";
 			case "click 0":
+				// Pressed in one frame, released in the next.
 				Input.buttonDown = true;
+				Engine.Frame(Step);
 				Engine.Frame(Step);
 				return "";
 			case "wait 1":

@@ -57,6 +57,7 @@ public class GameController : MonoBehaviour {
 	public LayerMask heldPosMask;
 
 	private GameObject topMenu;
+	private bool clicked;
 	private Button restartButton;
 
 	void Awake(){
@@ -72,6 +73,8 @@ public class GameController : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
+		// Mouse-down lasts one frame, which may have no physics step; kept for the next FixedUpdate.
+		clicked |= Input.GetMouseButtonDown(0);
 		if (play && !stop){
 			if (timeTillMail > 0){
 				timeTillMail -= Time.deltaTime;
@@ -106,7 +109,7 @@ public class GameController : MonoBehaviour {
 		Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 		heldPos.transform.position = new Vector3 (ray.origin.x, ray.origin.y, 0);
 		// A new grab is ignored while a letter is held; layer 8 is the layer checked for letters.
-		if (!holding && Input.GetMouseButtonDown(0)){
+		if (!holding && clicked){
 			RaycastHit2D hit = Physics2D.CircleCast(new Vector2(Camera.main.ScreenPointToRay(Input.mousePosition).origin.x, Camera.main.ScreenPointToRay(Input.mousePosition).origin.y), 0.5f, Vector3.forward, 15f, interactable);
 			Debug.DrawRay(Camera.main.ScreenPointToRay(Input.mousePosition).origin, Vector3.forward, Color.blue);
 
@@ -118,6 +121,7 @@ public class GameController : MonoBehaviour {
 				}
 			}
 		}
+		clicked = false;
 	}
 
 	public void UpdateScore(){

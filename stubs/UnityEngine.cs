@@ -143,8 +143,7 @@ namespace UnityEngine {
 
 	public class Rigidbody2D : Component {
 		public Vector2 velocity;
-		public float mass = 1;
-		public void AddForce(Vector2 force) => velocity = velocity + force * (Time.deltaTime / mass);
+		public void AddForce(Vector2 force) => velocity = velocity + force * Time.deltaTime;
 	}
 
 	// Every collider is a circle.
@@ -166,6 +165,8 @@ namespace UnityEngine {
 	public static class Engine {
 		public static List<GameObject> objects = new List<GameObject>();
 		static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+		// Time not stepped yet: physics steps 0.02 s, none or several a frame.
+		static float unstepped;
 
 		// Adds the object and its children to the scene, then wakes them.
 		internal static void Enter(GameObject root){
@@ -182,8 +183,10 @@ namespace UnityEngine {
 				m.started = true;
 				Call(m, "Start");
 			}
-			foreach (MonoBehaviour m in Scripts()) Call(m, "FixedUpdate");
-			Step(step);
+			for (unstepped += step; unstepped >= 0.02f; unstepped -= 0.02f) {
+				foreach (MonoBehaviour m in Scripts()) Call(m, "FixedUpdate");
+				Step(0.02f);
+			}
 			foreach (MonoBehaviour m in Scripts()) Call(m, "Update");
 			Input.buttonDown = false;
 		}

@@ -64,7 +64,12 @@ public class GameTests {
 		Run("move 2 3");
 		Assert.Equal(new Vector2(2, 3), (Vector2)Hand.transform.position);
 		Run("wait 3.1");
-		GameObject letter = Grab();
+		GameObject letter = Layer(8)[0];
+		Run(Move(letter));
+		// Clicked in a frame that runs no physics step.
+		Input.buttonDown = true;
+		Engine.Frame(0.01f);
+		Engine.Frame(0.01f);
 		Assert.True(Hand.mail == letter && game.holding);
 		Run("move 5 6");
 		Assert.Equal(new Vector2(5, 6), (Vector2)letter.transform.position);
