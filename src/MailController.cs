@@ -18,7 +18,7 @@ public class MailController : MonoBehaviour {
 	void OnTriggerEnter2D(Collider2D other){
 		// Delivery needs a house on layer 9 with the same tag as this letter, so colours must
 		// match by tag name.
-		if (houseMail && other.gameObject.layer == 9 && other.tag == tag){
+		if (houseMail && heldPos.GetComponent<HeldPositionController>().mail == gameObject && other.gameObject.layer == 9 && other.tag == tag){
 			heldPos.GetComponent<HeldPositionController>().mail = null;
 			gController.GetComponent<GameController>().holding = false;
 			heldPos.GetComponent<HeldPositionController>().holding = false;
