@@ -80,7 +80,7 @@ public class GameController : MonoBehaviour {
 				timeTillMail -= Time.deltaTime;
 			}
 			else {
-				SpawnLoaction();
+				SpawnLocation();
 				randomMailNumber = Random.Range(0, usableMail.Count);
 				Instantiate (usableMail[randomMailNumber], new Vector3(spawnX, spawnY, 0), mailW.transform.rotation).GetComponent<MailController>().houseMail = true;
 				// Interval drops 0.05 per spawn down to 1 second, e.g. 3 reaches 1 after 40
@@ -155,7 +155,7 @@ public class GameController : MonoBehaviour {
 				for (int i = 1; i < numberOfLocations + 1; i++){
 					randomHouseNumber = Random.Range(0, houses.Count);
 
-					SpawnLoaction();
+					SpawnLocation();
 					Instantiate (houses[randomHouseNumber], new Vector3(spawnX, spawnY, 0), houses[randomHouseNumber].transform.rotation);
 					houses.Remove(houses[randomHouseNumber]);
 					if (!usableMail.Contains(mail[randomHouseNumber])){
@@ -171,7 +171,7 @@ public class GameController : MonoBehaviour {
 				// Places one obstacle fewer than the number of houses, e.g. 3 houses give 2
 				// obstacles.
 				for (int x = 0; x < numberOfLocations - 1; x++){
-						SpawnLoaction();
+						SpawnLocation();
 						Instantiate (cloud, new Vector3(spawnX, spawnY, 0), cloud.transform.rotation);
 					}
 
@@ -182,7 +182,7 @@ public class GameController : MonoBehaviour {
 			SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
 		}
 	
-	public void SpawnLoaction(){
+	public void SpawnLocation(){
 		// Float overload, so positions fall anywhere in [1, distanceX] by [1, distanceY].
 		spawnX = Random.Range(1, distanceX);
 		spawnY = Random.Range(1, distanceY);
